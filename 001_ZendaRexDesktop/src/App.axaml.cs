@@ -55,7 +55,7 @@ public partial class App : Application
             // startup files open only after that dialog closes.
             mainWindow.Opened += async (_, _) =>
             {
-                var trialWindow = new TrialWindow(showOnlyWhenExpired: true);
+                var trialWindow = new TrialWindow(showCountdown: true);
                 await trialWindow.ShowDialog(mainWindow).ConfigureAwait(true);
                 // Args can be null; treat that as no files.
                 var startupFiles = GetStartupSourceFiles(desktop.Args ?? Array.Empty<string>());

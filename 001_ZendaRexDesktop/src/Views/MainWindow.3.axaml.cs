@@ -1,8 +1,11 @@
 using System;
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
 using Avalonia.Input;
+using Avalonia.Interactivity;
 using Avalonia.Platform;
 using Avalonia.Threading;
+using ZendaRex.Desktop.Features.Documents;
 using ZendaRex.Desktop.ViewModels;
 using ZendaRex.Desktop.Services;
 
@@ -15,6 +18,15 @@ public partial class MainWindow : Window
         InitializeComponent();
         ApplyPlatformChrome();
         ApplyWindowIcon();
+        var templateContext = new XamlIlContext.Context<MainWindow>(this);
+        DocumentsListBox.ItemTemplate = new FuncDataTemplate<DocumentViewModel>((_, _) => new DocumentThumbnailView());
+        SourcePagesListBox.ItemTemplate = new FuncDataTemplate<PageThumbnailViewModel>(
+            (_, _) => (Control)XamlClosure_1.Build_45(templateContext));
+        OutputPagesListBox.ItemTemplate = new FuncDataTemplate<OutputPageViewModel>((_, _) => BuildOutputPageCard());
+        ThemePicker.ItemTemplate = new FuncDataTemplate<ThemeOption>(
+            (_, _) => (Control)XamlClosure_1.Build_46(templateContext));
+        // Tunnelled, so Up and Down reach the handler before the list moves its own selection.
+        SourcePagesListBox.AddHandler(KeyDownEvent, SourcePages_KeyDown, RoutingStrategies.Tunnel);
 
         Opened += OnOpened;
     }
@@ -66,7 +78,7 @@ public partial class MainWindow : Window
     {
         try
         {
-            TransparentTitleBarHeight = 30;
+            ExtendClientAreaTitleBarHeightHint = 30;
             ExtendClientAreaChromeHints =
                 Avalonia.Platform.ExtendClientAreaChromeHints.SystemChrome |
                 Avalonia.Platform.ExtendClientAreaChromeHints.PreferSystemChrome;

@@ -33,11 +33,6 @@ public partial class MainWindow : Window
     private bool _preserveSourceSelectionForDrag;
     private MainWindowViewModel? _subscribedViewModel;
 
-    public MainWindow()
-    {
-        InitializeComponent();
-    }
-
     protected override void OnDataContextChanged(EventArgs e)
     {
         if (_subscribedViewModel is not null)
@@ -57,7 +52,7 @@ public partial class MainWindow : Window
 
     private async void About_Click(object? sender, RoutedEventArgs e)
     {
-        await new TrialWindow(adminEdition: false).ShowDialog(this);
+        await new TrialWindow(showCountdown: false).ShowDialog(this);
     }
 
     private async void Help_Click(object? sender, RoutedEventArgs e)
@@ -655,5 +650,15 @@ public partial class MainWindow : Window
         // A new brush each time replaces the resource entry, so dynamic resource bindings to these
         // keys pick up the change.
         Resources[key] = new SolidColorBrush(color);
+    }
+
+    private sealed record PendingSourceDrag(PageThumbnailViewModel Page, Point StartPoint)
+    {
+        public bool IsDragging { get; init; }
+    }
+
+    private sealed record PendingOutputDrag(OutputPageViewModel Page, Point StartPoint)
+    {
+        public bool IsDragging { get; init; }
     }
 }

@@ -174,7 +174,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             // The target property is set only while ProvideValue runs. It is cleared afterward so
             // the next extension built on this shared context does not see a stale target.
             context.ProvideTargetProperty = property;
-            BindingBase binding = extension.ProvideValue(context);
+            IBinding binding = extension.ProvideValue(context);
             context.ProvideTargetProperty = null;
             target.Bind(property, binding);
         }
@@ -192,7 +192,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             // for this property.
             var extension = new CompiledBindingExtension(builder.Property(source, PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build());
             context.ProvideTargetProperty = property;
-            CompiledBinding binding = extension.ProvideValue(context);
+            CompiledBindingExtension binding = extension.ProvideValue(context);
             context.ProvideTargetProperty = null;
             target.Bind(property, (BindingBase)binding);
         }

@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace ZendaRex.Desktop.Features.Documents;
+
+public partial class DocumentThumbnailView : UserControl
+{
+    public DocumentThumbnailView()
+    {
+        InitializeComponent();
+    }
+}
