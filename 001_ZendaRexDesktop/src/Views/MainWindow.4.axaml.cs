@@ -90,9 +90,9 @@ namespace ZendaRex.Desktop.Views
             previewBox.Child = transformHost;
 
             var rotation = new RotateTransform();
-            // The transform is not a control, so transformHost is passed as the anchor whose
+            // The transform is not a control, so transformHost is given as the binding's anchor whose
             // DataContext resolves DisplayRotation.
-            rotation.Bind(RotateTransform.AngleProperty, new Binding("DisplayRotation"), transformHost);
+            rotation.Bind(RotateTransform.AngleProperty, new Binding("DisplayRotation") { DefaultAnchor = new System.WeakReference(transformHost) });
             transformHost.LayoutTransform = rotation;
 
             var previewImage = new Image

@@ -481,16 +481,11 @@ public partial class MainWindow : Window
             return null;
         }
 
-        // The hit is usually a child of the page card, so ancestors are searched for the first
-        // control bound to an output page.
-        if (hit is Control && hit.DataContext is OutputPageViewModel)
-        {
-            return (Control)hit;
-        }
-
-        return hit.GetVisualAncestors()
+        // The hit is usually a child of the page card, and every child shares the card's data
+        // context, so the outermost control bound to an output page, the page's list item, is taken.
+        return hit.GetSelfAndVisualAncestors()
             .OfType<Control>()
-            .FirstOrDefault(control => control.DataContext is OutputPageViewModel);
+            .LastOrDefault(control => control.DataContext is OutputPageViewModel);
     }
 
     private void UpdateDropInsertionMarker(PointerEventArgs e, MainWindowViewModel viewModel)
