@@ -1,0 +1,57 @@
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Avalonia.Headless.XUnit;
+using Xunit;
+using ZendaRex.Pdf;
+
+namespace ZendaRex.Tests;
+
+public sealed class DocumentTests : TestSupport
+{
+    [AvaloniaFact]
+    public async Task Open_AddsEachReadableFileWithRenderedPages_AndNamesTheDamagedOne()
+    {
+        var threePages = Pdf("three.pdf", 3);
+        var photo = PhotoPng("photo.png");
+        var damaged = Write("damaged.pdf", new byte[512]);
+        var viewModel = NewViewModel(threePages, damaged, photo);
+
+        await viewModel.OpenCommand.ExecuteAsync(null);
+
+        Assert.Equal(["PDF", "PNG"], viewModel.Documents.Select(document => document.Extension));
+        Assert.Equal(["three.pdf", "photo.png"], viewModel.Documents.Select(document => document.DisplayName));
+        Assert.EndsWith("KB", viewModel.Documents[1].FileSizeText);
+        Assert.Same(viewModel.Documents[0], viewModel.SelectedDocument);
+        Assert.Equal(3, viewModel.SourcePages.Length);
+        Assert.All(viewModel.Documents.SelectMany(document => document.Pages), page => Assert.True(page.ShowPreviewImage));
+        Assert.Equal(4, viewModel.Documents.SelectMany(document => document.Pages).Select(page => page.Id).Distinct().Count());
+        Assert.Contains("damaged.pdf", viewModel.Status);
+        Assert.Equal("three.pdf", viewModel.WindowTitle);
+
+        viewModel.SelectedDocument = viewModel.Documents[1];
+        Assert.Single(viewModel.SourcePages);
+    }
+
+    [Theory]
+    [InlineData("a.pdf", true)]
+    [InlineData("B.PDF", true)]
+    [InlineData("c.jpg", true)]
+    [InlineData("d.JPEG", true)]
+    [InlineData("e.png", true)]
+    [InlineData("f.txt", false)]
+    [InlineData("g.gif", false)]
+    [InlineData("pdf", false)]
+    public void SupportedSourceFiles_ArePdfJpgJpegAndPngInAnyCase(string path, bool supported)
+    {
+        Assert.Equal(supported, PdfPigDocumentProcessor.IsSupportedSourceFile(path));
+    }
+
+    [Fact]
+    public void Open_ThrowsForAnImageThatCannotBeRead()
+    {
+        var notAnImage = Write("text.png", "hello"u8.ToArray());
+
+        Assert.Throws<InvalidDataException>(() => new PdfPigDocumentProcessor().Open(notAnImage));
+    }
+}
