@@ -1,8 +1,16 @@
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Input.Raw;
+using Avalonia.Platform.Storage;
+using Avalonia.Threading;
 using Xunit;
+using ZendaRex.Desktop.Views;
 using ZendaRex.Pdf;
 
 namespace ZendaRex.Tests;
@@ -31,6 +39,28 @@ public sealed class DocumentTests : TestSupport
 
         viewModel.SelectedDocument = viewModel.Documents[1];
         Assert.Single(viewModel.SourcePages);
+    }
+
+    [AvaloniaFact]
+    public async Task DropOnTheDocumentsList_OpensSupportedFilesOnly()
+    {
+        var viewModel = NewViewModel();
+        var window = new MainWindow { DataContext = viewModel };
+        window.Show();
+        var point = window.FindControl<ListBox>("DocumentsListBox")!.TranslatePoint(new Point(40, 40), window)!.Value;
+
+        foreach (var file in new[] { Write("notes.txt", "notes"u8.ToArray()), Pdf("dropped.pdf", 1) })
+        {
+            var transfer = new DataTransfer();
+            transfer.Add(DataTransferItem.CreateFile((await window.StorageProvider.TryGetFileFromPathAsync(file))!));
+            window.DragDrop(point, RawDragEventType.DragEnter, transfer, DragDropEffects.Copy);
+            window.DragDrop(point, RawDragEventType.Drop, transfer, DragDropEffects.Copy);
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        await Task.Delay(300);
+        Assert.Equal(["dropped.pdf"], viewModel.Documents.Select(document => document.DisplayName));
+        window.Close();
     }
 
     [Theory]
