@@ -58,7 +58,11 @@ public sealed class DocumentTests : TestSupport
             Dispatcher.UIThread.RunJobs();
         }
 
-        await Task.Delay(300);
+        while (!viewModel.Documents.All(document => document.Pages.All(page => page.ShowPreviewImage)))
+        {
+            await Task.Delay(20);
+        }
+
         Assert.Equal(["dropped.pdf"], viewModel.Documents.Select(document => document.DisplayName));
         window.Close();
     }

@@ -41,7 +41,7 @@ public sealed class SaveTests : TestSupport
             Assert.Equal(3, document.NumberOfPages);
             var turned = document.GetPage(1);
             Assert.True(turned.Width > turned.Height, $"{quality}: the turned page is wider than tall");
-            Assert.Contains("3", viewModel.Status);
+            Assert.StartsWith("Saved 3 page", viewModel.Status);
             sizes[(int)quality] = new FileInfo(SavePath).Length;
         }
 

@@ -180,10 +180,10 @@ public sealed class PdfPigDocumentProcessor
         int rotation,
         TargetOrientation targetOrientation)
     {
-        var placement = Place(new PdfRectangle(0, 0, width, height), rotation, targetOrientation);
+        var bounds = new PdfRectangle(0, 0, width, height);
+        var placement = Place(bounds, rotation, targetOrientation);
         var pageBuilder = builder.AddPage(placement.Width, placement.Height);
         pageBuilder.CurrentStream.Operations.Add(new ModifyCurrentTransformationMatrix(placement.Matrix));
-        var bounds = new PdfRectangle(0, 0, width, height);
         if (isPng)
         {
             pageBuilder.AddPng(image, bounds);
