@@ -84,20 +84,16 @@ public sealed class PdfPigDocumentProcessor
                 if (!IsPdf(path))
                 {
                     var (width, height) = GetImageSize(path);
-                    var isOriginalPng = quality == PdfOutputQuality.Original &&
-                        Path.GetExtension(path).Equals(".png", StringComparison.OrdinalIgnoreCase);
-                    byte[] image;
-                    if (quality == PdfOutputQuality.Original)
-                    {
-                        image = File.ReadAllBytes(path);
-                    }
-                    else
-                    {
-                        using var bitmap = SKBitmap.Decode(path);
-                        image = EncodeJpeg(bitmap, jpegQuality);
-                    }
-
-                    AddImagePage(builder, image, isOriginalPng, width, height, rotation, request.TargetOrientation);
+                    var isOriginal = quality == PdfOutputQuality.Original;
+                    using var bitmap = isOriginal ? null : SKBitmap.Decode(path);
+                    AddImagePage(
+                        builder,
+                        isOriginal ? File.ReadAllBytes(path) : EncodeJpeg(bitmap!, jpegQuality),
+                        isOriginal && Path.GetExtension(path).Equals(".png", StringComparison.OrdinalIgnoreCase),
+                        width,
+                        height,
+                        rotation,
+                        request.TargetOrientation);
                 }
                 else if (quality == PdfOutputQuality.Original)
                 {

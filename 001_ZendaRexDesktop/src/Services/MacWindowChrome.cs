@@ -28,7 +28,7 @@ public static class MacWindowChrome
         }
 
         Apply(handle);
-        SendInteger(window, Selector("setToolbarStyle:"), UnifiedCompactToolbarStyle);
+        SendInteger(window, sel_registerName("setToolbarStyle:"), UnifiedCompactToolbarStyle);
         return true;
     }
 
@@ -39,10 +39,10 @@ public static class MacWindowChrome
             return;
         }
 
-        SendBoolean(window, Selector("setTitlebarAppearsTransparent:"), true);
-        SendInteger(window, Selector("setTitleVisibility:"), TitleHidden);
-        var styleMask = GetUnsigned(window, Selector("styleMask"));
-        SendInteger(window, Selector("setStyleMask:"), (long)(styleMask | FullSizeContentViewMask));
+        SendBoolean(window, sel_registerName("setTitlebarAppearsTransparent:"), true);
+        SendInteger(window, sel_registerName("setTitleVisibility:"), TitleHidden);
+        var styleMask = GetUnsigned(window, sel_registerName("styleMask"));
+        SendInteger(window, sel_registerName("setStyleMask:"), (long)(styleMask | FullSizeContentViewMask));
     }
 
     private static IntPtr? GetNSWindow(IPlatformHandle? handle)
@@ -51,8 +51,6 @@ public static class MacWindowChrome
             ? window
             : null;
     }
-
-    private static IntPtr Selector(string name) => sel_registerName(name);
 
     [DllImport(ObjectiveCLibrary)]
     private static extern IntPtr sel_registerName(string name);
