@@ -42,8 +42,11 @@ public sealed class ShellTests : TestSupport
         var window = new MainWindow { DataContext = viewModel };
         window.Show();
         await viewModel.OpenFilesAsync([Pdf("two.pdf", 2)]);
-        viewModel.SelectSingleSourcePage(viewModel.SourcePages[1]);
+        window.FindControl<ListBox>("SourcePagesListBox")!.SelectedItem = viewModel.SourcePages[1];
         viewModel.AddToStripCommand.Execute(null);
+        await viewModel.OpenFilesAsync([Pdf("one.pdf", 1)]);
+        Assert.Empty(viewModel.SelectedSourcePages);
+        Assert.Null(viewModel.SelectedPage);
         window.UpdateLayout();
 
         var texts = window.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text).ToArray();

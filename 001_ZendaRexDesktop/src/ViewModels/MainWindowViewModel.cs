@@ -227,10 +227,14 @@ public sealed partial class MainWindowViewModel : ViewModelBase
 
     partial void OnSelectedOutputPageChanged(OutputPageViewModel? value) => UpdateSelectedPage();
 
+    /// <summary>
+    /// Keeps only pages of the selected document: the source list may still report the previous
+    /// document's pages while its items change.
+    /// </summary>
     public void SetSelectedSourcePages(IEnumerable<PageThumbnailViewModel> pages)
     {
         _selectedSourcePages.Clear();
-        _selectedSourcePages.AddRange(pages);
+        _selectedSourcePages.AddRange(pages.Where(page => page.Document == SelectedDocument));
         AddToStripCommand.NotifyCanExecuteChanged();
         UpdateSelectedPage();
     }
