@@ -355,7 +355,7 @@ public partial class MainWindow : Window
 
         // Once IsDragging is set, each later move keeps the check true while the left button is
         // held, so the badge and insertion marker follow the pointer on every move.
-        if (_pendingSourceDrag is { } sourceDrag && ShouldStartDrag(e, sourceDrag.StartPoint))
+        if (_pendingSourceDrag is { } sourceDrag && ShouldStartDrag(e, sourceDrag.StartPoint, sourceDrag.IsDragging))
         {
             _pendingSourceDrag = sourceDrag with { IsDragging = true };
             ShowDragBadge(e, GetSourceDragPageCount(sourceDrag));
@@ -363,7 +363,7 @@ public partial class MainWindow : Window
             return;
         }
 
-        if (_pendingOutputDrag is { } outputDrag && ShouldStartDrag(e, outputDrag.StartPoint))
+        if (_pendingOutputDrag is { } outputDrag && ShouldStartDrag(e, outputDrag.StartPoint, outputDrag.IsDragging))
         {
             _pendingOutputDrag = outputDrag with { IsDragging = true };
             ShowDragBadge(e, 1);
@@ -417,22 +417,22 @@ public partial class MainWindow : Window
         }
     }
 
-    private bool ShouldStartDrag(PointerEventArgs e, Point startPoint)
+    private bool ShouldStartDrag(PointerEventArgs e, Point startPoint, bool isDragging)
     {
         var point = e.GetCurrentPoint(this);
         // Losing the left button mid-move, such as a release outside the window, cancels both
-        // pending drags.
+        // pending drags and hides the badge and insertion marker.
         if (!point.Properties.IsLeftButtonPressed)
         {
-            _pendingSourceDrag = null;
-            _pendingOutputDrag = null;
+            ResetManualDrag(e);
             return false;
         }
 
         var currentPoint = e.GetPosition(this);
         // Either axis reaching the threshold starts a drag; for example a move of 6 px right and 0
-        // px down starts one, 5 px each way does not.
-        return Math.Abs(currentPoint.X - startPoint.X) >= DragStartThreshold ||
+        // px down starts one, 5 px each way does not. A drag once started goes on at any distance.
+        return isDragging ||
+            Math.Abs(currentPoint.X - startPoint.X) >= DragStartThreshold ||
             Math.Abs(currentPoint.Y - startPoint.Y) >= DragStartThreshold;
     }
 
