@@ -16,9 +16,9 @@ using CompiledAvaloniaXaml;
 
 public partial class MainWindow : Avalonia.Controls.Window
 {
-    private partial class XamlClosure_1
+    private partial class ItemTemplates
     {
-        public static object Build_45(IServiceProvider param)
+        public static object BuildSourcePageCard(IServiceProvider param)
         {
             XamlIlContext.Context<MainWindow> context = CreateContext(param);
             var card = new Border();
@@ -81,10 +81,10 @@ public partial class MainWindow : Avalonia.Controls.Window
             context.PushParent(rotation);
             // The placeholder below binds this same source with negation, so the image and the
             // label never both show.
-            BindPath(context, rotation, Visual.IsVisibleProperty, XamlIlHelpers.rx(), false);
+            BindPath(context, rotation, Visual.IsVisibleProperty, XamlIlHelpers.ShowPreviewImageProperty(), false);
             var rotate = new RotateTransform();
             context.PushParent(rotate);
-            BindPath(context, rotate, RotateTransform.AngleProperty, XamlIlHelpers.rz(), false);
+            BindPath(context, rotate, RotateTransform.AngleProperty, XamlIlHelpers.DisplayRotationProperty(), false);
             context.PopParent();
             rotation.LayoutTransform = rotate;
 
@@ -92,7 +92,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             ((ISupportInitialize)image).BeginInit();
             rotation.Child = image;
             context.PushParent(image);
-            BindPath(context, image, Image.SourceProperty, XamlIlHelpers.sc(), false);
+            BindPath(context, image, Image.SourceProperty, XamlIlHelpers.ThumbnailProperty(), false);
             image.Stretch = Stretch.Uniform;
             // A 50x66 frame minus its 1px border leaves 48x64. This margin trims that to 44x60,
             // and Uniform stretch fits the page inside it without distortion.
@@ -106,14 +106,14 @@ public partial class MainWindow : Avalonia.Controls.Window
             ((ISupportInitialize)placeholder).BeginInit();
             thumbnailLayout.Children.Add(placeholder);
             context.PushParent(placeholder);
-            BindPath(context, placeholder, TextBlock.TextProperty, XamlIlHelpers.se(), false);
+            BindPath(context, placeholder, TextBlock.TextProperty, XamlIlHelpers.PlaceholderProperty(), false);
             placeholder.HorizontalAlignment = HorizontalAlignment.Center;
             placeholder.VerticalAlignment = VerticalAlignment.Center;
             placeholder.FontWeight = FontWeight.SemiBold;
             BindResource(context, placeholder, TextBlock.ForegroundProperty, "ThumbnailTextBrush");
             // This uses the same source as the rotation host's visibility but negated, so exactly
             // one of the image or the fallback label is visible at a time.
-            BindPath(context, placeholder, Visual.IsVisibleProperty, XamlIlHelpers.rx(), true);
+            BindPath(context, placeholder, Visual.IsVisibleProperty, XamlIlHelpers.ShowPreviewImageProperty(), true);
             context.PopParent();
             ((ISupportInitialize)placeholder).EndInit();
             // Each PopParent mirrors an earlier PushParent. Keeping them balanced keeps the parent
@@ -128,7 +128,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             layout.Children.Add(title);
             context.PushParent(title);
             Grid.SetColumn(title, 1);
-            BindPath(context, title, TextBlock.TextProperty, XamlIlHelpers.sg(), false);
+            BindPath(context, title, TextBlock.TextProperty, XamlIlHelpers.NameProperty(), false);
             title.FontWeight = FontWeight.SemiBold;
             BindResource(context, title, TextBlock.ForegroundProperty, "HeadingBrush");
             context.PopParent();
@@ -140,7 +140,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             context.PushParent(detail);
             Grid.SetColumn(detail, 1);
             Grid.SetRow(detail, 1);
-            BindPath(context, detail, TextBlock.TextProperty, XamlIlHelpers.si(), false);
+            BindPath(context, detail, TextBlock.TextProperty, XamlIlHelpers.DisplayTextProperty(), false);
             detail.Classes.Add("muted");
             // Only the detail line trims with an ellipsis, so a long title wraps or overflows
             // instead.
@@ -155,14 +155,14 @@ public partial class MainWindow : Avalonia.Controls.Window
             return card;
         }
 
-        public static object Build_46(IServiceProvider param)
+        public static object BuildThemeOptionText(IServiceProvider param)
         {
             XamlIlContext.Context<MainWindow> context = CreateContext(param);
             var text = new TextBlock();
             context.IntermediateRoot = text;
             ((ISupportInitialize)text).BeginInit();
             context.PushParent(text);
-            BindPath(context, text, TextBlock.TextProperty, XamlIlHelpers.sz(), false);
+            BindPath(context, text, TextBlock.TextProperty, XamlIlHelpers.ThemeDisplayNameProperty(), false);
             context.PopParent();
             ((ISupportInitialize)text).EndInit();
             return text;

@@ -9,7 +9,7 @@ using ZendaRex.Desktop.ViewModels;
 namespace ZendaRex.Desktop.Views;
 
 /// <summary>
-/// The names that the compiled card builders of MainWindow's jit piece resolve to. The XAML
+/// The names that MainWindow's compiled item template builders resolve to. The XAML
 /// compiler's own context and helpers are internal to the assemblies it writes, so these give the
 /// builders a service provider over their parent stack and the properties their bindings read.
 /// </summary>
@@ -54,19 +54,19 @@ public partial class MainWindow
 
     private static class XamlIlHelpers
     {
-        public static ClrPropertyInfo rx() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.ShowPreviewImage));
+        public static ClrPropertyInfo ShowPreviewImageProperty() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.ShowPreviewImage));
 
-        public static ClrPropertyInfo rz() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.DisplayRotation));
+        public static ClrPropertyInfo DisplayRotationProperty() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.DisplayRotation));
 
-        public static ClrPropertyInfo sc() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.Thumbnail));
+        public static ClrPropertyInfo ThumbnailProperty() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.Thumbnail));
 
-        public static ClrPropertyInfo se() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.Placeholder));
+        public static ClrPropertyInfo PlaceholderProperty() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.Placeholder));
 
-        public static ClrPropertyInfo sg() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.Name));
+        public static ClrPropertyInfo NameProperty() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.Name));
 
-        public static ClrPropertyInfo si() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.DisplayText));
+        public static ClrPropertyInfo DisplayTextProperty() => Property<PageThumbnailViewModel>(nameof(PageThumbnailViewModel.DisplayText));
 
-        public static ClrPropertyInfo sz() => Property<ThemeOption>(nameof(ThemeOption.DisplayName));
+        public static ClrPropertyInfo ThemeDisplayNameProperty() => Property<ThemeOption>(nameof(ThemeOption.DisplayName));
 
         private static ClrPropertyInfo Property<T>(string name)
         {
@@ -75,7 +75,7 @@ public partial class MainWindow
         }
     }
 
-    private partial class XamlClosure_1
+    private partial class ItemTemplates
     {
         private static XamlIlContext.Context<MainWindow> CreateContext(IServiceProvider param)
         {
