@@ -1,7 +1,6 @@
 namespace ZendaRex.Desktop.Views;
 
 using System;
-using System.ComponentModel;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
@@ -12,9 +11,8 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings;
 using Avalonia.Media;
-using CompiledAvaloniaXaml;
 
-public partial class MainWindow : Avalonia.Controls.Window
+public partial class MainWindow : Window
 {
     private partial class ItemTemplates
     {
@@ -25,7 +23,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             // The card is registered as the intermediate root before any child is built, so
             // bindings and resources resolved during construction can reach it.
             context.IntermediateRoot = card;
-            ((ISupportInitialize)card).BeginInit();
+            card.BeginInit();
             context.PushParent(card);
             card.Classes.Add("source-page-card");
             // With handledEventsToo false, these window handlers are skipped if a child inside the
@@ -34,7 +32,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             card.AddHandler(InputElement.PointerPressedEvent, new EventHandler<PointerPressedEventArgs>(context.RootObject.SourcePage_PointerPressed), RoutingStrategies.Direct | RoutingStrategies.Bubble, false);
 
             var layout = new Grid();
-            ((ISupportInitialize)layout).BeginInit();
+            layout.BeginInit();
             card.Child = layout;
             context.PushParent(layout);
             var columns = new ColumnDefinitions();
@@ -51,7 +49,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             layout.RowDefinitions = rows;
 
             var thumbnail = new Border();
-            ((ISupportInitialize)thumbnail).BeginInit();
+            thumbnail.BeginInit();
             layout.Children.Add(thumbnail);
             context.PushParent(thumbnail);
             // The thumbnail spans both auto rows so it sits beside the title and the detail line
@@ -68,7 +66,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             thumbnail.ClipToBounds = true;
 
             var thumbnailLayout = new Grid();
-            ((ISupportInitialize)thumbnailLayout).BeginInit();
+            thumbnailLayout.BeginInit();
             thumbnail.Child = thumbnailLayout;
             context.PushParent(thumbnailLayout);
 
@@ -76,7 +74,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             // angle. At 90 degrees a tall page is laid out wide and still fits the frame, where a
             // render transform would overflow.
             var rotation = new LayoutTransformControl();
-            ((ISupportInitialize)rotation).BeginInit();
+            rotation.BeginInit();
             thumbnailLayout.Children.Add(rotation);
             context.PushParent(rotation);
             // The placeholder below binds this same source with negation, so the image and the
@@ -89,7 +87,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             rotation.LayoutTransform = rotate;
 
             var image = new Image();
-            ((ISupportInitialize)image).BeginInit();
+            image.BeginInit();
             rotation.Child = image;
             context.PushParent(image);
             BindPath(context, image, Image.SourceProperty, XamlIlHelpers.ThumbnailProperty(), false);
@@ -98,12 +96,12 @@ public partial class MainWindow : Avalonia.Controls.Window
             // and Uniform stretch fits the page inside it without distortion.
             image.Margin = new Thickness(2, 2, 2, 2);
             context.PopParent();
-            ((ISupportInitialize)image).EndInit();
+            image.EndInit();
             context.PopParent();
-            ((ISupportInitialize)rotation).EndInit();
+            rotation.EndInit();
 
             var placeholder = new TextBlock();
-            ((ISupportInitialize)placeholder).BeginInit();
+            placeholder.BeginInit();
             thumbnailLayout.Children.Add(placeholder);
             context.PushParent(placeholder);
             BindPath(context, placeholder, TextBlock.TextProperty, XamlIlHelpers.PlaceholderProperty(), false);
@@ -115,16 +113,16 @@ public partial class MainWindow : Avalonia.Controls.Window
             // one of the image or the fallback label is visible at a time.
             BindPath(context, placeholder, Visual.IsVisibleProperty, XamlIlHelpers.ShowPreviewImageProperty(), true);
             context.PopParent();
-            ((ISupportInitialize)placeholder).EndInit();
+            placeholder.EndInit();
             // Each PopParent mirrors an earlier PushParent. Keeping them balanced keeps the parent
             // stack correct for later resource lookups.
             context.PopParent();
-            ((ISupportInitialize)thumbnailLayout).EndInit();
+            thumbnailLayout.EndInit();
             context.PopParent();
-            ((ISupportInitialize)thumbnail).EndInit();
+            thumbnail.EndInit();
 
             var title = new TextBlock();
-            ((ISupportInitialize)title).BeginInit();
+            title.BeginInit();
             layout.Children.Add(title);
             context.PushParent(title);
             Grid.SetColumn(title, 1);
@@ -132,10 +130,10 @@ public partial class MainWindow : Avalonia.Controls.Window
             title.FontWeight = FontWeight.SemiBold;
             BindResource(context, title, TextBlock.ForegroundProperty, "HeadingBrush");
             context.PopParent();
-            ((ISupportInitialize)title).EndInit();
+            title.EndInit();
 
             var detail = new TextBlock();
-            ((ISupportInitialize)detail).BeginInit();
+            detail.BeginInit();
             layout.Children.Add(detail);
             context.PushParent(detail);
             Grid.SetColumn(detail, 1);
@@ -146,12 +144,12 @@ public partial class MainWindow : Avalonia.Controls.Window
             // instead.
             detail.TextTrimming = TextTrimming.CharacterEllipsis;
             context.PopParent();
-            ((ISupportInitialize)detail).EndInit();
+            detail.EndInit();
 
             context.PopParent();
-            ((ISupportInitialize)layout).EndInit();
+            layout.EndInit();
             context.PopParent();
-            ((ISupportInitialize)card).EndInit();
+            card.EndInit();
             return card;
         }
 
@@ -160,11 +158,11 @@ public partial class MainWindow : Avalonia.Controls.Window
             XamlIlContext.Context<MainWindow> context = CreateContext(param);
             var text = new TextBlock();
             context.IntermediateRoot = text;
-            ((ISupportInitialize)text).BeginInit();
+            text.BeginInit();
             context.PushParent(text);
             BindPath(context, text, TextBlock.TextProperty, XamlIlHelpers.ThemeDisplayNameProperty(), false);
             context.PopParent();
-            ((ISupportInitialize)text).EndInit();
+            text.EndInit();
             return text;
         }
 
@@ -194,7 +192,7 @@ public partial class MainWindow : Avalonia.Controls.Window
             context.ProvideTargetProperty = property;
             CompiledBindingExtension binding = extension.ProvideValue(context);
             context.ProvideTargetProperty = null;
-            target.Bind(property, (BindingBase)binding);
+            target.Bind(property, binding);
         }
     }
 }

@@ -1,17 +1,14 @@
 namespace ZendaRex.Desktop.Views
 {
-    using global::Avalonia;
-    using global::Avalonia.Controls;
-    using global::Avalonia.Data;
-    using global::Avalonia.Input;
-    using global::Avalonia.Interactivity;
-    using global::Avalonia.Layout;
-    using global::Avalonia.Media;
+    using Avalonia;
+    using Avalonia.Controls;
+    using Avalonia.Data;
+    using Avalonia.Input;
+    using Avalonia.Interactivity;
+    using Avalonia.Layout;
+    using Avalonia.Media;
 
-    /// <summary>
-    /// MainWindow
-    /// </summary>
-    public partial class MainWindow : global::Avalonia.Controls.Window
+    public partial class MainWindow : Window
     {
         /// <summary>
         /// Builds one output-page card with no data context of its own; every binding below

@@ -67,7 +67,7 @@ public partial class MainWindow : Window
         // native window exists.
         Dispatcher.UIThread.Post(
             TryApplyMacOsChrome,
-            Avalonia.Threading.DispatcherPriority.ApplicationIdle);
+            DispatcherPriority.ApplicationIdle);
     }
 
     /// <summary>
