@@ -16,7 +16,7 @@ public partial class MainWindow : Window
 {
     private partial class ItemTemplates
     {
-        public static object BuildSourcePageCard(IServiceProvider param)
+        public static Control BuildSourcePageCard(IServiceProvider param)
         {
             XamlIlContext.Context<MainWindow> context = CreateContext(param);
             var card = new Border();
@@ -153,7 +153,7 @@ public partial class MainWindow : Window
             return card;
         }
 
-        public static object BuildThemeOptionText(IServiceProvider param)
+        public static Control BuildThemeOptionText(IServiceProvider param)
         {
             XamlIlContext.Context<MainWindow> context = CreateContext(param);
             var text = new TextBlock();

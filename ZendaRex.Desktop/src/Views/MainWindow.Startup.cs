@@ -21,10 +21,10 @@ public partial class MainWindow : Window
         var templateContext = new XamlIlContext.Context<MainWindow>(this);
         DocumentsListBox.ItemTemplate = new FuncDataTemplate<DocumentViewModel>((_, _) => new DocumentThumbnailView());
         SourcePagesListBox.ItemTemplate = new FuncDataTemplate<PageThumbnailViewModel>(
-            (_, _) => (Control)ItemTemplates.BuildSourcePageCard(templateContext));
+            (_, _) => ItemTemplates.BuildSourcePageCard(templateContext));
         OutputPagesListBox.ItemTemplate = new FuncDataTemplate<OutputPageViewModel>((_, _) => BuildOutputPageCard());
         ThemePicker.ItemTemplate = new FuncDataTemplate<ThemeOption>(
-            (_, _) => (Control)ItemTemplates.BuildThemeOptionText(templateContext));
+            (_, _) => ItemTemplates.BuildThemeOptionText(templateContext));
         // Tunnelled, so Up and Down reach the handler before the list moves its own selection.
         SourcePagesListBox.AddHandler(KeyDownEvent, SourcePages_KeyDown, RoutingStrategies.Tunnel);
 
